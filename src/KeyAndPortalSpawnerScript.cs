@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class KeyAndPortalSpawnerScript : MonoBehaviour {
+	public GameObject keyPrefab;
+	public GameObject portalPrefab;
+	public List<Transform> keySpawnPositions = new List<Transform>();
+	public List<Transform> portalSpawnPositions = new List<Transform>();
+    void Awake () {
+        // Both spawn lists must be non-empty, or the indexing throws.
+        int round1SpawnIndex = Random.Range(0, keySpawnPositions.Count);
+
+        Instantiate(keyPrefab, keySpawnPositions[round1SpawnIndex].position, Quaternion.identity);
+
+        int indexPick = Random.Range(0, portalSpawnPositions.Count);
+        float portalMaxKeyDist = Vector3.Distance(keySpawnPositions[round1SpawnIndex].position, portalSpawnPositions[indexPick].position);
+
+        // Keeps the farthest of four random portal picks from the key. Picks can repeat, so a near
+        // portal is still possible.
+        for (int i = 0; i < 3; i++) {
+            int candidateIndex = Random.Range(0, portalSpawnPositions.Count);
+            float dist = Vector3.Distance(keySpawnPositions[round1SpawnIndex].position, portalSpawnPositions[candidateIndex].position);
+            if (dist > portalMaxKeyDist) {
+                portalMaxKeyDist = dist;
+                indexPick = candidateIndex;
+            }
+        }
+
+        Instantiate(portalPrefab, portalSpawnPositions[indexPick].position, Quaternion.identity);
+    }
+}
