@@ -160,6 +160,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
+        public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
         /// <summary>For the host that builds the scenes.</summary>
         public T AddComponent<T>() where T : Component, new()
