@@ -203,6 +203,7 @@ public static class Scenes
         public MainScript main;
         public Transform canvas, hud;
         public GameObject rabbit, enemyShot;
+        public Button next;
     }
 
     static Core BuildCore()
@@ -264,6 +265,7 @@ public static class Scenes
         scores.currentScoreText = Label("CurrentScore", panel.transform);
         scores.currentTeamText = Label("CurrentTeam", panel.transform);
         main.nextlvlButton = Click("Next", panel.transform, buttons.StartNextLevel);
+        core.next = main.nextlvlButton;
 
         GameObject end = main.endScreenPanel = Make("EndScreen", canvas);
         Make<Image>("EndBackground", end.transform);
@@ -349,6 +351,12 @@ public static class Scenes
     static void Level(int index)
     {
         Core core = BuildCore();
+        if (index == 6)
+        {
+            // The last selectable level fades out and loads the boss.
+            core.next.onClick = new UnityEvent();
+            core.next.onClick.AddListener(core.main.LoadBoss);
+        }
 
         KeyAndPortalSpawnerScript keys = Make("KeyAndPortalSpawner").AddComponent<KeyAndPortalSpawnerScript>();
         keys.keyPrefab = Plain("Key", go => { go.tag = "Key"; Box(go, 1, 1, true); });

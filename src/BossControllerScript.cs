@@ -275,9 +275,8 @@ public class BossControllerScript : MonoBehaviour {
                     foreach (var item in equipment) {
                         item.SetActive(true);
                         item.transform.parent = null;
-                        // rotation.z is a quaternion component, not an angle, so this mostly
-                        // resets the spin to near zero.
-                        item.transform.rotation = Quaternion.Euler(0,0, item.transform.rotation.z);
+                        // Keeps only the item's z angle.
+                        item.transform.rotation = Quaternion.Euler(0,0, item.transform.eulerAngles.z);
                         // Random.Range(1,100) gives 1..99, so each axis ends up in -0.49..0.49,
                         // scaled by factor 10.
                         item.GetComponent<Rigidbody2D>().AddForce( new Vector2(((Random.Range(1, 100) - 50) / 100.0f) , ((Random.Range(1, 100) - 50) /100.0f) ) * factor, ForceMode2D.Impulse);
@@ -402,8 +401,7 @@ public class BossControllerScript : MonoBehaviour {
 
                     teleportSound.Play();
 
-                    // Starts the timer above zero so teleportFinished also waits teleportDelay,
-                    // not teleportFinishedDelay.
+                    // Starts the timer above zero; teleportFinished then waits teleportFinishedDelay.
                     teleportDelayTimer += Time.deltaTime;
                 }
                 else {
@@ -414,7 +412,7 @@ public class BossControllerScript : MonoBehaviour {
                 break;
 
             case bossStates.teleportFinished:
-                if (teleportDelayTimer >= teleportDelay) {
+                if (teleportDelayTimer >= teleportFinishedDelay) {
                     teleportDelayTimer = 0;
                     animator.SetBool("teleportFinished", false);
 
@@ -595,9 +593,9 @@ public class BossControllerScript : MonoBehaviour {
             GameObject temp = (GameObject)Instantiate(superShotPrefab, shotPos.position, Quaternion.identity);
             temp.GetComponent<ShotMoveScript>().Dir = Vector3.Normalize(lookDir.position - this.gameObject.transform.position);
 
-            // Random.Range with ints excludes the upper bound, so the last sprite in the list is
-            // never picked.
-            temp.GetComponent<SpriteRenderer>().sprite = superShotSprites[Random.Range(0, superShotSprites.Count-1)];
+            // Random.Range with ints excludes the upper bound, so every sprite in the list can be
+            // picked.
+            temp.GetComponent<SpriteRenderer>().sprite = superShotSprites[Random.Range(0, superShotSprites.Count)];
 
             temp.GetComponent<Rigidbody2D>().AddTorque(Random.Range(0, 100) * 10);
 

@@ -40,9 +40,8 @@ public class EnemyAmoebeControllerScript : MonoBehaviour
         }
         else
         {
-            // x is random in [-maxAcc/2, maxAcc/2); the y range uses integers, so integer division
-            // gives only -1, 0 or 1.
-            rigiB.AddForce(new Vector2((Random.Range(0, maxAcc * 100) - (maxAcc / 2) * 100) / 100, (Random.Range(-150, 150) )/100));
+            // x is random in [-maxAcc/2, maxAcc/2); y is random in [-1.5, 1.5).
+            rigiB.AddForce(new Vector2((Random.Range(0, maxAcc * 100) - (maxAcc / 2) * 100) / 100, (Random.Range(-150, 150) )/100f));
         }
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Linq;
 
 [ExecuteInEditMode]
 public class IslandSortingManager : MonoBehaviour {
@@ -7,9 +8,11 @@ public class IslandSortingManager : MonoBehaviour {
 	List<MeshRenderer> allIslands = new List<MeshRenderer> ();
 
 	/// <summary>
-	/// The list is never filled, so this loop does nothing.
+	/// Moves every MeshRenderer in the scene to Foreground order 0.
 	/// </summary>
 	void Start () {
+		allIslands = FindObjectsOfType<MeshRenderer> ().ToList ();
+
 		foreach (MeshRenderer mr in allIslands) {
 			mr.sortingLayerName = "Foreground";
 			mr.sortingOrder = 0;

@@ -535,12 +535,12 @@ public class MainScript : MonoBehaviour
 
 
     /// <summary>
-    /// Random.Range(0, 100) with ints returns 0..99. Using &lt;= 10 makes 11 of 100 values hit, an
-    /// 11% drop chance.
+    /// Random.Range(0, 100) with ints returns 0..99, so &lt; dropPercent hits dropPercent of 100
+    /// values.
     /// </summary>
     public void CheckForEnemyDrop(Vector3 _position)
     {
-        if (Random.Range(0, 100) <= dropPercent)
+        if (Random.Range(0, 100) < dropPercent)
         {
             Instantiate(pickUpsList[Random.Range(0, pickUpsList.Count)], _position, Quaternion.identity);
         }
@@ -549,6 +549,11 @@ public class MainScript : MonoBehaviour
     public void LevelComplete()
     {
         CurrentGameState = GameState.LevelComplete;
+    }
+
+    public void LoadBoss()
+    {
+        CurrentGameState = GameState.LoadBoss;
     }
 
     /// <summary>
