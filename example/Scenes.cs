@@ -368,7 +368,7 @@ public static class Scenes
 
         Amoeba("Amoeba", 14, 12);
         PukeAmoeba("PukeAmoeba", -22, 14, core.enemyShot);
-        Spawner("EnemySpawner", 0, 60, core.enemyShot);
+        Spawner("EnemySpawner", 70, -50, core.enemyShot);
 
         GameObject barrel = Make("Barrel", null, -12, -10, 9);
         Sprite(barrel);
@@ -400,9 +400,9 @@ public static class Scenes
         clouds.startPos = Make("CloudStart", null, -40, 20).transform;
         clouds.endPos = Make("CloudEnd", null, 40, 20).transform;
 
-        PickUp("PickUpLife", -6, 4);
-        PickUp("PickUpShield", -6, 0);
-        PickUp("PickUpSuperShot", -6, -4);
+        PickUp("PickUpLife", -3, -6);
+        PickUp("PickUpShield", 0, -6);
+        PickUp("PickUpSuperShot", 3, -6);
 
         Make("Island", null, 0, -20).AddComponent<MeshRenderer>();
         Make("Island", null, 20, 10).AddComponent<MeshRenderer>();
@@ -432,7 +432,7 @@ public static class Scenes
         Core core = BuildCore();
         core.rabbit.transform.position = new Vector3(0, -5, 0);
         Transform arena = Make("BossArena").transform;
-        Make("ItemSpawnpoint", arena, 0, 5);
+        Make("ItemSpawnpoint", arena, 6, -5);
 
         GameObject bossObject = Make("Boss", arena, 0, 20, 10);
         Sprite(bossObject);
