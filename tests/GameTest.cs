@@ -26,7 +26,7 @@ public abstract class GameTest : TestBase
 
     protected static int Score { get { return HighscoreManagerScript.Instance.CurrentTeamScore; } }
 
-    protected static Transform Rabbit { get { return Find("Rabbit").transform; } }
+    protected static Transform RabbitTransform { get { return Find("Rabbit").transform; } }
 
     /// <summary>Enters the names and loads the level with that build index.</summary>
     protected static void Load(int level)
@@ -47,10 +47,10 @@ public abstract class GameTest : TestBase
     /// <summary>Holds the rabbit's axes towards the target until done, as a player would.</summary>
     protected static bool Steer(Func<Vector3> target, Func<bool> done, float seconds = 10)
     {
-        Vector3 last = Rabbit.position;
+        Vector3 last = RabbitTransform.position;
         for (int i = 0; i < seconds / Host.FrameTime && !done(); i++)
         {
-            Vector3 now = Rabbit.position, velocity = (now - last) / Host.FrameTime, wanted = (target() - now) * 2;
+            Vector3 now = RabbitTransform.position, velocity = (now - last) / Host.FrameTime, wanted = (target() - now) * 2;
             if (wanted.magnitude > 12) wanted = wanted.normalized * 12;
             Do(Axis("RabbitHorizontal", (wanted.x - velocity.x) / 3), Axis("RabbitVertical", (wanted.y - velocity.y) / 3));
             last = now;
@@ -60,7 +60,7 @@ public abstract class GameTest : TestBase
         return done();
     }
 
-    protected static bool Steer(Vector3 target) { return Steer(() => target, () => Vector3.Distance(Rabbit.position, target) < 0.3f); }
+    protected static bool Steer(Vector3 target) { return Steer(() => target, () => Vector3.Distance(RabbitTransform.position, target) < 0.3f); }
 
     protected static int Played(string sound) { return Engine.played.Count(s => s.StartsWith(sound + " ")); }
 

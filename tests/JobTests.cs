@@ -164,31 +164,31 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Rabbit_()
+    public void Rabbit()
     {
         Play(2);
         Run(5);
         Do("axis RabbitVertical 1", "run 0.5", "axis RabbitVertical 0");
-        float y = Rabbit.position.y;
+        float y = RabbitTransform.position.y;
         Run(1);
-        Assert.True(Rabbit.position.y > y + 1);
+        Assert.True(RabbitTransform.position.y > y + 1);
         Run(4);
-        y = Rabbit.position.y;
+        y = RabbitTransform.position.y;
         Run(0.5f);
-        Assert.Equal(y, Rabbit.position.y);
+        Assert.Equal(y, RabbitTransform.position.y);
         Do("axis RabbitHorizontal 1", "run 0.04", "axis RabbitHorizontal 0");
         Assert.False(Get<SpriteRenderer>("Rabbit").flipX);
         Do("axis RabbitHorizontal -1", "run 0.04", "axis RabbitHorizontal 0");
         Assert.True(Get<SpriteRenderer>("Rabbit").flipX);
 
         Do("axis RabbitVertical 1", "run 0.3");
-        y = Rabbit.position.y;
+        y = RabbitTransform.position.y;
         Run(0.2f);
-        float normal = Rabbit.position.y - y;
+        float normal = RabbitTransform.position.y - y;
         Do("axis RabbitBoost 1", "axis RabbitVertical 0");
-        y = Rabbit.position.y;
+        y = RabbitTransform.position.y;
         Run(0.2f);
-        Assert.True(Rabbit.position.y - y > normal * 1.4f);
+        Assert.True(RabbitTransform.position.y - y > normal * 1.4f);
         Image cooldown = Get<Image>("BoostCDImage");
         for (int i = 0; i < 250 && cooldown.color != Color.red; i++) Run(0.02f);
         Do("axis RabbitBoost 0", "run 2.9");
@@ -231,9 +231,9 @@ public class JobTests : GameTest
         Play(2);
         GameObject amoeba = Find("Amoeba");
         Steer(new Vector3(8, 5, 0));
-        float distance = Vector3.Distance(amoeba.transform.position, Rabbit.position);
+        float distance = Vector3.Distance(amoeba.transform.position, RabbitTransform.position);
         Run(0.5f);
-        Assert.True(Vector3.Distance(amoeba.transform.position, Rabbit.position) < distance - 0.2f);
+        Assert.True(Vector3.Distance(amoeba.transform.position, RabbitTransform.position) < distance - 0.2f);
         Assert.True(Fire(() => amoeba.transform.position, () => amoeba == null, 5));
         Assert.Equal(10, Score);
         Assert.NotNull(Find("Explosion"));
@@ -245,7 +245,7 @@ public class JobTests : GameTest
         int shots = 0;
         for (int i = 0; i < 80; i++) { Run(0.02f); shots = System.Math.Max(shots, Engine.objects.Count(g => g.name == "EnemyShot")); }
         Assert.InRange(shots, 2, 3);
-        Vector3 toRabbit = Rabbit.position - puke.transform.position;
+        Vector3 toRabbit = RabbitTransform.position - puke.transform.position;
         Assert.Equal(Mathf.Atan2(toRabbit.y, toRabbit.x) * Mathf.Rad2Deg, puke.transform.eulerAngles.z - 360, 1f);
 
         Transform spawner = Find("EnemySpawner").transform;
@@ -343,7 +343,7 @@ public class JobTests : GameTest
 
         Do("axis EyeArrow 0");
         Assert.True(Steer(() => key.position, () => Get<RabbitControllerScript>("Rabbit").keyInInventory));
-        Assert.Same(Rabbit, key.parent);
+        Assert.Same(RabbitTransform, key.parent);
         Assert.Equal(1, Played("keySound"));
         Do("axis EyeArrow 1", "run 0.1", "axis EyeArrow 0");
         Assert.Equal(Angle(arrow.position, portal.position), arrow.eulerAngles.z, 1f);
@@ -430,7 +430,7 @@ public class JobTests : GameTest
         Assert.Equal(120, Camera.main.fieldOfView);
         Assert.Equal(0, wobble.GetFloat("_Magnitude"));
         Do("axis RabbitHorizontal 1", "run 1", "axis RabbitHorizontal 0", "run 1");
-        Assert.InRange(Camera.main.transform.position.x, Rabbit.position.x - 2, Rabbit.position.x);
+        Assert.InRange(Camera.main.transform.position.x, RabbitTransform.position.x - 2, RabbitTransform.position.x);
         Assert.Equal(-20, Camera.main.transform.position.z);
 
         GameObject amoeba = Find("Amoeba");
@@ -484,7 +484,7 @@ public class JobTests : GameTest
         Run(2.5f);
         Assert.Equal(1, Played("hahahaSound"));
         Run(2);
-        Assert.Same(Rabbit, camera.target);
+        Assert.Same(RabbitTransform, camera.target);
         var equipment = Engine.objects.Where(g => g.name == "Equipment").ToList();
         Assert.All(equipment, e => Assert.True(e.activeSelf && e.transform.parent == null && e.GetComponent<Rigidbody2D>().velocity != Vector2.zero));
         RabbitControllerScript rabbit = Get<RabbitControllerScript>("Rabbit");

@@ -112,16 +112,16 @@ public class RuleTests : GameTest
         for (int i = 0; i < 250 && cooldown.color != Color.red; i++) Run(0.02f);
         float value = boost.value;
         Do("axis RabbitVertical 1", "run 0.5");
-        float y = Rabbit.position.y;
+        float y = RabbitTransform.position.y;
         Run(0.5f);
-        Assert.InRange(Rabbit.position.y - y, 4, 4.6f);
+        Assert.InRange(RabbitTransform.position.y - y, 4, 4.6f);
         Assert.Equal(value, boost.value);
         Do("axis RabbitVertical 0", "axis RabbitBoost 0", "run 2.2");
         Assert.True(boost.value > value);
 
         RabbitControllerScript rabbit = Get<RabbitControllerScript>("Rabbit");
         GameObject shot = Get<EnemyPukeAmoebeControllerScript>("PukeAmoeba").shotPrefab;
-        void Hit() { Object.Instantiate(shot, Rabbit.position, Quaternion.identity); Run(0.02f); }
+        void Hit() { Object.Instantiate(shot, RabbitTransform.position, Quaternion.identity); Run(0.02f); }
         rabbit.SetShieldReady();
         Do("axis Shield 1", "run 0.1");
         Hit();
