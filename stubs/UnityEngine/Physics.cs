@@ -76,7 +76,7 @@ namespace UnityEngine
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
         {
             var hits = new List<Collider2D>();
-            foreach (BoxCollider2D box in Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<BoxCollider2D>())
+            foreach (BoxCollider2D box in Object.FindObjectsOfType<BoxCollider2D>())
             {
                 if (!box.enabled) continue;
                 Vector2 c = box.transform.position, h = box.Half;
@@ -89,7 +89,7 @@ namespace UnityEngine
         /// <summary>Moves the bodies that are not kinematic, then sends the contact messages.</summary>
         internal static void Step(float seconds)
         {
-            foreach (Rigidbody2D body in Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody2D>().ToList())
+            foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 if (body.isKinematic) continue;
                 body.velocity *= 1 / (1 + body.drag * seconds);
