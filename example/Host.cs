@@ -84,7 +84,7 @@ public static class Host
             case "show":
                 return Show();
             case "where":
-                return Where(arg);
+                return Where(string.Join(" ", words.Skip(1)));
             case "quit":
                 Engine.quit = true;
                 return string.Empty;
@@ -115,7 +115,7 @@ public static class Host
             foreach (Component c in go.GetComponents<Component>())
             {
                 if (c is Text t) text.AppendLine("Text " + path + " \"" + t.text.Replace("\n", "|") + "\" " + ColorName(t.color));
-                else if (c is Image i) text.AppendLine("Image " + path + (i.enabled ? " enabled" : " disabled") + " alpha " + i.color.a.ToString("0.00"));
+                else if (c is Image i) text.AppendLine("Image " + path + (i.enabled ? " enabled" : " disabled") + " alpha " + i.color.a.ToString("0.00") + " " + ColorName(i.color));
                 else if (c is Slider s) text.AppendLine("Slider " + path + " " + s.value.ToString("0.##", CultureInfo.InvariantCulture));
                 else if (c is Button b) text.AppendLine("Button " + path + (b.enabled ? "" : " disabled") + (b.interactable ? " interactable" : " not interactable"));
                 else if (c is InputField f) text.AppendLine("InputField " + path + " \"" + f.text + "\"");
@@ -135,8 +135,14 @@ public static class Host
         foreach (GameObject go in Engine.objects.Where(g => g.name == name))
         {
             Renderer r = go.GetComponent<Renderer>();
+            SpriteRenderer sr = r as SpriteRenderer;
+            Camera cam = go.GetComponent<Camera>();
             text.AppendLine(Path(go.transform) + " " + go.transform.position + (go.activeInHierarchy ? " active" : " inactive")
-                + (r == null ? "" : " " + r.sortingLayerName + " " + r.sortingOrder));
+                + (r == null ? "" : " " + r.sortingLayerName + " " + r.sortingOrder)
+                + " z " + go.transform.eulerAngles.z.ToString("0.#", CultureInfo.InvariantCulture)
+                + (sr == null ? "" : " sprite " + (sr.sprite == null ? "none" : sr.sprite.name) + " alpha " + sr.color.a.ToString("0.00", CultureInfo.InvariantCulture)
+                    + (sr.flipX ? " flipX" : "") + (sr.enabled ? "" : " hidden"))
+                + (cam == null ? "" : " fieldOfView " + cam.fieldOfView.ToString("0.#", CultureInfo.InvariantCulture)));
         }
         return text.Length == 0 ? "nothing named " + name + "\n" : text.ToString();
     }
