@@ -398,7 +398,7 @@ public static class Scenes
         clouds.cloudPrefab = Plain("Cloud", go => go.AddComponent<CloudMoveScript>());
         clouds.cloudPrefabs = Pictures("Cloud", 2);
         clouds.startPos = Make("CloudStart", null, -40, 20).transform;
-        clouds.endPos = Make("CloudEnd", null, 40, 20).transform;
+        clouds.endPos = Make("CloudEnd", null, -39, 20).transform;
 
         PickUp("PickUpLife", -3, -6);
         PickUp("PickUpShield", 0, -6);
@@ -457,8 +457,8 @@ public static class Scenes
             boss.equipment.Add(item);
         }
         boss.enemySpawner = Spawner("BossEnemySpawner", 0, 40, core.enemyShot).gameObject;
-        boss.shotPrefab = Shot("BossShot", "Enemy", 13, 8, 2);
-        boss.superShotPrefab = Shot("BossSuperShot", "Enemy", 13, 8, 2);
+        boss.shotPrefab = Shot("BossShot", "Enemy", 13, 8, 5);
+        boss.superShotPrefab = Shot("BossSuperShot", "Enemy", 13, 8, 5);
         boss.superShotSprites = Pictures("BossSuperShot", 3);
 
         Slider lifeBar = boss.bossLifeBar = Make<Slider>("BossLifeBar", core.hud);

@@ -50,14 +50,20 @@ public abstract class GameTest : TestBase
         Vector3 last = RabbitTransform.position;
         for (int i = 0; i < seconds / Host.FrameTime && !done(); i++)
         {
-            Vector3 now = RabbitTransform.position, velocity = (now - last) / Host.FrameTime, wanted = (target() - now) * 2;
-            if (wanted.magnitude > 12) wanted = wanted.normalized * 12;
-            Do(Axis("RabbitHorizontal", (wanted.x - velocity.x) / 3), Axis("RabbitVertical", (wanted.y - velocity.y) / 3));
-            last = now;
+            Accelerate((target() - RabbitTransform.position) * 2, ref last);
             Run(Host.FrameTime);
         }
         Do("axis RabbitHorizontal 0", "axis RabbitVertical 0");
         return done();
+    }
+
+    /// <summary>Sets the rabbit's axes for one frame towards the wanted velocity (at most 12), from its move since the last frame.</summary>
+    protected static void Accelerate(Vector3 wanted, ref Vector3 last)
+    {
+        Vector3 now = RabbitTransform.position, velocity = (now - last) / Host.FrameTime;
+        if (wanted.magnitude > 12) wanted = wanted.normalized * 12;
+        Do(Axis("RabbitHorizontal", (wanted.x - velocity.x) / 3), Axis("RabbitVertical", (wanted.y - velocity.y) / 3));
+        last = now;
     }
 
     protected static bool Steer(Vector3 target) { return Steer(() => target, () => Vector3.Distance(RabbitTransform.position, target) < 0.3f); }

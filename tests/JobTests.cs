@@ -449,7 +449,7 @@ public class JobTests : GameTest
         GameObject cloud = Find("Cloud");
         float x = cloud.transform.position.x;
         Run(1);
-        Assert.True(cloud.transform.position.x > x);
+        Assert.InRange(cloud.transform.position.x - x, 1, 5);
         Run(20);
         Assert.True(cloud == null);
     }
@@ -496,8 +496,19 @@ public class JobTests : GameTest
         var places = new System.Collections.Generic.HashSet<Vector3>();
         float barWhenSpawnerOn = -1;
         bool pickUp = false;
+        // The rabbit sidesteps the boss's shots that come at it, as a player would, and else goes back to its start.
+        Vector3 last = RabbitTransform.position;
         Assert.True(Fire(() => boss.transform.position, () => boss == null, 150, () =>
         {
+            Vector3 wanted = (new Vector3(0, -5, 0) - RabbitTransform.position) * 2;
+            foreach (ShotMoveScript shot in Object.FindObjectsOfType<ShotMoveScript>().Where(s => s.gameObject.layer == 13))
+            {
+                Vector3 away = RabbitTransform.position - shot.transform.position, path = shot.Dir.normalized;
+                float along = away.x * path.x + away.y * path.y;
+                Vector3 side = away - along * path;
+                if (along > 0 && side.magnitude < 2.5f) wanted = (side.magnitude < 0.01f ? new Vector3(1, 0) : side.normalized) * 12;
+            }
+            Accelerate(wanted, ref last);
             places.Add(boss.transform.position);
             if (barWhenSpawnerOn < 0 && Find("BossEnemySpawner").activeSelf) barWhenSpawnerOn = bar.value;
             pickUp |= Find("ItemSpawnpoint").transform.childCount > 0;
@@ -509,6 +520,7 @@ public class JobTests : GameTest
         Assert.False(Find("Fill").GetComponent<Image>().enabled);
         Assert.Equal(1, Played("deathSound"));
         Assert.InRange(Score, 1000, 1100);
+        Assert.InRange(MainScript.instance.PlayerLifes, 1, 4);
         Run(2);
         Assert.True(Find("HighscorePanel").activeSelf);
     }

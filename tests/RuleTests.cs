@@ -177,4 +177,15 @@ public class RuleTests : GameTest
         Assert.Equal(58 / 60f, bar.value, 4);
         Assert.True(animator.GetBool("gotHit"));
     }
+
+    [Fact]
+    public void BossShotsReachARabbitThatStandsStill()
+    {
+        Load(1);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("boss");
+        Run(12);
+        Assert.True(Get<RabbitControllerScript>("Rabbit").gameStart);
+        for (int i = 0; i < 3000 && MainScript.instance.PlayerLifes == 4; i++) Run(0.02f);
+        Assert.Equal(3, MainScript.instance.PlayerLifes);
+    }
 }
