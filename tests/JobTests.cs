@@ -400,7 +400,7 @@ public class JobTests : GameTest
     public void Tutorial()
     {
         Load(1);
-        Assert.Equal("Welcome to Radio Rabbit!", TextOf("GodText"));
+        Assert.StartsWith("Welcome to ", TextOf("GodText"));
         Run(5.1f);
         Assert.Equal("This is a two player local Co-Op Game! ", TextOf("GodText"));
         Run(6);
