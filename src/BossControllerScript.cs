@@ -510,7 +510,7 @@ public class BossControllerScript : MonoBehaviour {
                 animator.SetBool("isAttacking", false);
                 shootCDTimer = 0;
             }
-            if (animator.GetBool("isSuperAttacking")) {
+            if (animator.GetBool("isSuperAttacking") && bState != bossStates.superAttack) {
                 superAttackTimer = 0;
                 animator.SetBool("isSuperAttacking",false);
             }

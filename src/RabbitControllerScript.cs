@@ -619,6 +619,7 @@ public class RabbitControllerScript : MonoBehaviour
             // Starting at 1 instead of 0 leaves about 1 second of invincibility after a shield
             // hit, instead of about 2.
             playerInvTimer = 1.0f;
+            IsInvinsible = true;
             return true;
         }
 

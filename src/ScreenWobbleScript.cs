@@ -47,12 +47,14 @@ public class ScreenWobbleScript : MonoBehaviour
         }
         if (increaseWobble)
         {
-            float val = wobbleMat.GetFloat("_Magnitude") + decrease * Time.deltaTime;               // Sets new value to increase the wobble.
-            decrease = (decrease + ((Time.deltaTime) / factor)) > 0.75f ? 0.75f : increase + ((Time.deltaTime) / factor);           // Sets new increase factor.
-            if (val <= 0)                                   // Limit the no wobble effect.
+            // The rate starts at 0.15 per second and grows by 1/2.5 per second up to 0.75; the rise
+            // stops at the start strength 0.8.
+            float val = wobbleMat.GetFloat("_Magnitude") + increase * Time.deltaTime;               // Sets new value to increase the wobble.
+            increase = (increase + ((Time.deltaTime) / factor)) > 0.75f ? 0.75f : increase + ((Time.deltaTime) / factor);           // Sets new increase factor.
+            if (val >= 0.8f)                                // Limit the full wobble effect.
             {
-                val = 0;
-                increaseWobble = false;                     // Turns off the wobble.
+                val = 0.8f;
+                increaseWobble = false;                     // Stops the rise.
             }
             wobbleMat.SetFloat("_Magnitude", val);          // Sets new wobble strenght.
         }

@@ -326,6 +326,13 @@ public class JobTests : GameTest
         Assert.Equal(4, MainScript.instance.PlayerLifes);
         Assert.Equal(score + 55, Score);
         Assert.Equal(3, Played("itemPickUpSound"));
+
+        // Two enemy shots in one step: the shield takes the first, its invincibility the second.
+        GameObject shot = Get<EnemyPukeAmoebeControllerScript>("PukeAmoeba").shotPrefab;
+        for (int i = 0; i < 2; i++) Object.Instantiate(shot, RabbitTransform.position, Quaternion.identity);
+        Run(0.02f);
+        Assert.Equal(4, MainScript.instance.PlayerLifes);
+        Assert.False(Find("RabbitShield").activeSelf);
     }
 
     static float Angle(Vector3 from, Vector3 to) { return (Mathf.Atan2(to.y - from.y, to.x - from.x) * Mathf.Rad2Deg + 360) % 360; }
@@ -352,6 +359,8 @@ public class JobTests : GameTest
         Assert.Equal(0, wobble.GetFloat("_Magnitude"));
         Assert.True(Steer(() => portal.position, () => Find("HighscorePanel").activeSelf, 15));
         Assert.True(wobble.GetFloat("_Magnitude") > 0);
+        Run(3);
+        Assert.Equal(0.8f, wobble.GetFloat("_Magnitude"));
         int bonus = (int)MainScript.instance.timerInS * 2;
         Assert.Equal(bonus, MainScript.instance.timeBonus);
         Assert.Equal(Score + "\n", TextOf("Scores"));
@@ -495,7 +504,7 @@ public class JobTests : GameTest
         Slider bar = Get<Slider>("BossLifeBar");
         var places = new System.Collections.Generic.HashSet<Vector3>();
         float barWhenSpawnerOn = -1;
-        bool pickUp = false;
+        bool pickUp = false, superAttack = false;
         // The rabbit sidesteps the boss's shots that come at it, as a player would, and else goes back to its start.
         Vector3 last = RabbitTransform.position;
         Assert.True(Fire(() => boss.transform.position, () => boss == null, 150, () =>
@@ -512,10 +521,12 @@ public class JobTests : GameTest
             places.Add(boss.transform.position);
             if (barWhenSpawnerOn < 0 && Find("BossEnemySpawner").activeSelf) barWhenSpawnerOn = bar.value;
             pickUp |= Find("ItemSpawnpoint").transform.childCount > 0;
+            superAttack |= boss.GetComponent<Animator>().GetBool("isSuperAttacking");
         }));
         Assert.True(places.Count >= 3);
         Assert.InRange(barWhenSpawnerOn, 0.32f, 0.34f);
         Assert.True(pickUp);
+        Assert.True(superAttack);
         Assert.Equal(0, bar.value, 3);
         Assert.False(Find("Fill").GetComponent<Image>().enabled);
         Assert.Equal(1, Played("deathSound"));
