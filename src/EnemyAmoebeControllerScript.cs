@@ -13,6 +13,7 @@ public class EnemyAmoebeControllerScript : MonoBehaviour
     public float maxDist = 10f;
     private GameObject player;
     public int scorePoints = 10;
+    private bool isDead = false;
 
     // Use this for initialization
     void Start()
@@ -79,6 +80,11 @@ public class EnemyAmoebeControllerScript : MonoBehaviour
     /// </summary>
     public void GotHit()
     {
+        // A second hit before Destroy takes effect at the end of the frame is ignored.
+        if (isDead)
+            return;
+        isDead = true;
+
         ScreenShakeScript.Instance.SetNewShake(0.25f, 0.5f, 0);
 
         //NEW EXPLOSION

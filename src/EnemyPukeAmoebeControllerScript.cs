@@ -11,6 +11,7 @@ public class EnemyPukeAmoebeControllerScript : MonoBehaviour
     public float maxDist = 20f;
     private bool shootable = false;
     public int scorePoints = 15;
+    private bool isDead = false;
 
     private float shotResetTimerMax;
     private float shootCDMax = 0.75f;
@@ -102,6 +103,11 @@ public class EnemyPukeAmoebeControllerScript : MonoBehaviour
 
     public void GotHit()
     {
+        // A second hit before Destroy takes effect at the end of the frame is ignored.
+        if (isDead)
+            return;
+        isDead = true;
+
         //NEW SCREEN SHAKE
         ScreenShakeScript.Instance.SetNewShake(0.25f, 0.5f, 0);
 

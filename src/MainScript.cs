@@ -213,7 +213,9 @@ public class MainScript : MonoBehaviour
         {
             if (timerInS <= 0 && !timerRanOut)
             {
-                CurrentGameState = GameState.ScreenFading;
+                // Like PlayerGotHit, the defeat starts only from InGame.
+                if (CurrentGameState == GameState.InGame)
+                    CurrentGameState = GameState.ScreenFading;
                 timerRanOut = true;
             }
             else if (!timerRanOut)

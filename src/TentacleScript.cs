@@ -6,12 +6,18 @@ using UnityEngine;
 public class TentacleScript : MonoBehaviour
 {
     public int scorePoints = 10;
+    private bool isDead = false;
 
     /// <summary>
     /// Shared death path: shake, explosion, comic text, drop check and score, then destruction.
     /// </summary>
     public void GotHit()
     {
+        // A second hit before Destroy takes effect at the end of the frame is ignored.
+        if (isDead)
+            return;
+        isDead = true;
+
         //NEW SCREEN SHAKE
         ScreenShakeScript.Instance.SetNewShake(0.25f, 0.5f, 0);
 
