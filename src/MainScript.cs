@@ -440,15 +440,14 @@ public class MainScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite their names, "seconds" holds whole minutes and "minutes" holds the remaining
-    /// seconds, so the output reads mm:ss. For example, 125.7 gives "02:05".
+    /// Shows the remaining time as mm:ss. For example, 125.7 gives "02:05".
     /// </summary>
     void SetTimerInUI()
     {
-        string seconds = "" + (int)(timerInS / 60);
-        string minutes = "" + (int)(timerInS % 60);
+        string minutes = "" + (int)(timerInS / 60);
+        string seconds = "" + (int)(timerInS % 60);
 
-        UITimerText.text = "" + seconds.PadLeft(2, '0') + ":" + minutes.PadLeft(2, '0');
+        UITimerText.text = "" + minutes.PadLeft(2, '0') + ":" + seconds.PadLeft(2, '0');
     }
 
     /// <summary>
