@@ -8,24 +8,24 @@ public class KeyAndPortalSpawnerScript : MonoBehaviour {
 	public List<Transform> portalSpawnPositions = new List<Transform>();
     void Awake () {
         // Both spawn lists must be non-empty, or the indexing throws.
-        int round1SpawnIndex = Random.Range(0, keySpawnPositions.Count);
+        int keySpawnIndex = Random.Range(0, keySpawnPositions.Count);
 
-        Instantiate(keyPrefab, keySpawnPositions[round1SpawnIndex].position, Quaternion.identity);
+        Instantiate(keyPrefab, keySpawnPositions[keySpawnIndex].position, Quaternion.identity);
 
-        int indexPick = Random.Range(0, portalSpawnPositions.Count);
-        float portalMaxKeyDist = Vector3.Distance(keySpawnPositions[round1SpawnIndex].position, portalSpawnPositions[indexPick].position);
+        int portalSpawnIndex = Random.Range(0, portalSpawnPositions.Count);
+        float portalMaxKeyDist = Vector3.Distance(keySpawnPositions[keySpawnIndex].position, portalSpawnPositions[portalSpawnIndex].position);
 
         // Keeps the farthest of four random portal picks from the key. Picks can repeat, so a near
         // portal is still possible.
         for (int i = 0; i < 3; i++) {
             int candidateIndex = Random.Range(0, portalSpawnPositions.Count);
-            float dist = Vector3.Distance(keySpawnPositions[round1SpawnIndex].position, portalSpawnPositions[candidateIndex].position);
+            float dist = Vector3.Distance(keySpawnPositions[keySpawnIndex].position, portalSpawnPositions[candidateIndex].position);
             if (dist > portalMaxKeyDist) {
                 portalMaxKeyDist = dist;
-                indexPick = candidateIndex;
+                portalSpawnIndex = candidateIndex;
             }
         }
 
-        Instantiate(portalPrefab, portalSpawnPositions[indexPick].position, Quaternion.identity);
+        Instantiate(portalPrefab, portalSpawnPositions[portalSpawnIndex].position, Quaternion.identity);
     }
 }
