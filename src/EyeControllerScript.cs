@@ -56,7 +56,7 @@ public class EyeControllerScript : MonoBehaviour {
     /// Negative start value: the super shot runs while the timer climbs from -2 to 0, so it lasts
     /// about two seconds.
     /// </summary>
-    float superSHotActiveTime = -2f;
+    float superShotActiveTime = -2f;
     float superShotTimer;
     GameObject superShot;
 
@@ -132,7 +132,7 @@ public class EyeControllerScript : MonoBehaviour {
         if (Input.GetAxis("EyeSuperShot") > 0) {
             if (SuperShotReady) {
                 SuperShotActive = true;
-                superShotTimer = superSHotActiveTime;
+                superShotTimer = superShotActiveTime;
                 SuperShotReady = false;
                 superShotUI.SetActive(false);
             }

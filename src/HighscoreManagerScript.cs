@@ -114,7 +114,7 @@ public class HighscoreManagerScript : MonoBehaviour {
 
 	int killcount = 0;
 	float killTimer = 0;
-	float killResetAfte = .75f;
+	float killResetAfter = .75f;
 
 	void Awake () {
         // The first instance becomes the persistent singleton; later copies destroy themselves in
@@ -165,7 +165,7 @@ public class HighscoreManagerScript : MonoBehaviour {
 	void Update () {
 		killTimer += Time.deltaTime;
 
-		if (killTimer > killResetAfte) {
+		if (killTimer > killResetAfter) {
 			killcount = 0;
 		}
 	}
@@ -220,7 +220,7 @@ public class HighscoreManagerScript : MonoBehaviour {
 		}
 
 		if (inHighscore) {
-			highscore.highScoreList.Add (new Score (SceneManager.GetActiveScene ().buildIndex, (float)CurrentTeamScore, RabbitNamePlayer1, EyeNamePlayer2));
+			highscore.highScoreList.Add (new Score (SceneManager.GetActiveScene ().buildIndex, CurrentTeamScore, RabbitNamePlayer1, EyeNamePlayer2));
 			highscore.SaveHighScore ();
 		}
 	}
